@@ -109,6 +109,11 @@ public class Dragon
 		StrongWings.costDragons = 5;
     }
 
+    public string getName()
+    {
+        return displayName;
+    }
+
     /// <summary>
     /// Each sanctuary dragon adds 0.1: base 20 with 10 of them gives 21, doubled to 42 on an Attack
     /// Boost.

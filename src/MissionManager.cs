@@ -97,7 +97,7 @@ public class MissionManager : MonoBehaviour {
 	}
 
 
-	public void missionProgress(GOAL key, int value){
+	public void missionProgress(GOAL key, int value = 1){
 		//check current missions
 		//check all current missions for matches
 		if(firstMission.goal == key){

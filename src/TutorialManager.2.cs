@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-public class TutorialManager : MonoBehaviour
+public partial class TutorialManager : MonoBehaviour
 {
 
 	[HideInInspector]
@@ -69,8 +69,17 @@ public class TutorialManager : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// Both branches call hideTut, so the tutorial overlay is always hidden and touches pass
+	/// through.
+	/// </summary>
 	public void startTutorial ()
 	{
+		if (isGoogleVersion) {
+			hideTut();
+		} else {
+			hideTut();
+		}
 		disableAllBorders ();
 
 		if (tutorialLevel == 0) {

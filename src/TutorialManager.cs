@@ -2,27 +2,19 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-public class TutorialManager : MonoBehaviour {
+public partial class TutorialManager : MonoBehaviour {
 
 	public Image tutImg;
 	public Image tutTextBg;
 	public Text tutText;
 	public List<string> tutorialText;
 	
-	public int tutorialLevel;
 	public int tutorialIndex;
-	
-	[HideInInspector]
-	public GameManager game;
 	
 	private bool isGoogleVersion = true;
 
 	void Awake() {
 		game = gameObject.GetComponent<GameManager>();
-	}
-
-	void Start () {
-		
 	}
 
 #region PRIVATEFUNCTIONS
@@ -57,20 +49,6 @@ public class TutorialManager : MonoBehaviour {
 		string tok = txt.Replace("<>", game.dragon.dragons[0].getName());
 		tok = tok.Replace("[]", game.dragon.dragons[1].getName());
 		tutText.text = tok;
-	}
-#endregion
-
-#region PUBLICFUNCTIONS
-	/// <summary>
-	/// Both branches call hideTut, so the tutorial overlay is always hidden and touches pass
-	/// through.
-	/// </summary>
-	public void startTutorial() {  
-		if (isGoogleVersion) {
-			hideTut();
-		} else {
-			hideTut();
-		}
 	}
 #endregion
 }
