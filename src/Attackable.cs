@@ -150,11 +150,11 @@ public class Attackable : Interactable {
     }
 
     /// <summary>
-    /// Waits 0.1 s before the first tick, then repeats while burning counts down.
+    /// Waits 0.1 s before the first tick, then repeats while burning counts down and the target lives.
     /// </summary>
     public IEnumerator slowBurn(GameManager game, int dragonIndex) {
         yield return new WaitForSeconds(0.1f);
-        while (burning > 0) {
+        while (burning > 0 && alive) {
             double damagedealt = (game.dragon.getBaseDamage(dragonIndex) / 3);
             if (hitFor(damagedealt)) {
 				game.achieve.addPerLevel(AchievementManager.Achieve.KILLALL, 1);
