@@ -118,9 +118,9 @@ public static class Program {
 	public static string look(GameManager game) {
 		StringBuilder screen = new StringBuilder("state: " + game.gameState + (game.eyeFound ? ", eye found" : "") + "\n");
 		foreach (Transform top in GameObject.Find("Canvas").transform) {
-			List<string> items = new List<string>();
-			shown(top, "", items);
 			if (top.gameObject.activeSelf && top.childCount > 0) {
+				List<string> items = new List<string>();
+				shown(top, "", items);
 				screen.Append(top.name + ": " + string.Join(" | ", items) + "\n");
 			}
 		}

@@ -115,7 +115,7 @@ namespace UnityEngine {
 		/// the original point to its own parts.
 		/// </summary>
 		public static T Instantiate<T>(T original) where T : Object {
-			GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+			GameObject source = holder(original);
 			Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
 			GameObject copy = source.copy(copies);
 			copy.name = source.name + "(Clone)";
@@ -134,8 +134,12 @@ namespace UnityEngine {
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
 			T copy = Instantiate(original);
-			(copy as GameObject ?? ((Component)(Object)copy).gameObject).transform.localPosition = position;
+			holder(copy).transform.localPosition = position;
 			return copy;
+		}
+
+		static GameObject holder(Object obj) {
+			return obj as GameObject ?? ((Component)obj).gameObject;
 		}
 
 		/// <summary>
