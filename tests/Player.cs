@@ -10,13 +10,17 @@ using Xunit;
 /// Each test plays a game of its own on the example's scene, with its own saved progress, through
 /// the example's commands.
 /// </summary>
-public abstract class Player {
+public abstract class Player : IDisposable {
 	protected readonly string prefs = Path.GetTempFileName();
 	protected GameManager game;
 
 	protected Player() {
 		Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
 		start();
+	}
+
+	public void Dispose() {
+		File.Delete(prefs);
 	}
 
 	protected void start() {
