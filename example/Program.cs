@@ -76,12 +76,18 @@ public static class Program {
 
 	/// <summary>
 	/// What a UI button does: calls the public method of that name on the game's components, or on
-	/// those of the scene object before the dot.
+	/// the game's component of the type before the dot, or on those of the scene object before it.
 	/// </summary>
 	static void press(GameManager game, string button, string[] args) {
 		string[] parts = button.Split('.');
-		GameObject holder = parts.Length > 1 ? GameObject.Find(parts[0]) : game.gameObject;
-		foreach (MonoBehaviour component in holder.GetComponents<MonoBehaviour>()) {
+		IEnumerable<MonoBehaviour> components = game.gameObject.GetComponents<MonoBehaviour>();
+		if (parts.Length > 1) {
+			components = components.Where(c => c.GetType().Name == parts[0]).ToArray();
+			if (!components.Any()) {
+				components = GameObject.Find(parts[0]).GetComponents<MonoBehaviour>();
+			}
+		}
+		foreach (MonoBehaviour component in components) {
 			MethodInfo method = component.GetType().GetMethods().FirstOrDefault(m => m.Name == parts.Last() && m.GetParameters().Length == args.Length);
 			if (method != null) {
 				object[] values = method.GetParameters().Select((p, i) => argument(p.ParameterType, args[i])).ToArray();
@@ -112,13 +118,14 @@ public static class Program {
 	}
 
 	/// <summary>
-	/// The game state, each active object on the Canvas with its texts, buttons and toggles, and the
-	/// level's grid.
+	/// The game state, each active panel on the Canvas, an empty one too, with its texts, buttons and
+	/// toggles, and the level's grid.
 	/// </summary>
 	public static string look(GameManager game) {
 		StringBuilder screen = new StringBuilder("state: " + game.gameState + (game.eyeFound ? ", eye found" : "") + "\n");
 		foreach (Transform top in GameObject.Find("Canvas").transform) {
-			if (top.gameObject.activeSelf && top.childCount > 0) {
+			// The sound sources are no panels: nothing of them is on screen.
+			if (top.gameObject.activeSelf && !top.GetComponent<AudioSource>()) {
 				List<string> items = new List<string>();
 				shown(top, "", items);
 				screen.Append(top.name + ": " + string.Join(" | ", items) + "\n");

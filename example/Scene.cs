@@ -69,7 +69,14 @@ public static class Scene {
 		foreach (MonoBehaviour component in root.GetComponents<MonoBehaviour>()) {
 			fill(canvas, component, null);
 		}
-		Transform tabs = child("tabs", root.GetComponent<GuiManager>().lair.panel.transform);
+		// Objects sit in the panel that shows them, as in a scene.
+		GuiManager gui = root.GetComponent<GuiManager>();
+		MissionManager missions = root.GetComponent<MissionManager>();
+		place(gui.mission.panel, missions.first, missions.second, missions.third);
+		place(gui.gameplay.panel, gui.main, gui.first, gui.second);
+		place(gui.lair.firstUpgrades, gui.lair.firstOne, gui.lair.firstTwo, gui.lair.firstThree, gui.lair.firstFour);
+		place(gui.lair.firstUnlock, gui.lair.firstUnlockButton);
+		Transform tabs = child("tabs", gui.lair.panel.transform);
 		foreach (string tab in new[] { "mainTab", "firstTab" }) {
 			Transform holder = child(tab + "Holder", tabs);
 			child(tab + "Page", holder);
@@ -96,6 +103,12 @@ public static class Scene {
 		child("healthborder", bar);
 		o.AddComponent<T>().healthbar = child("healthbar", child("back", bar)).gameObject;
 		return o;
+	}
+
+	static void place(GameObject panel, params Component[] objects) {
+		foreach (Component o in objects) {
+			o.transform.SetParent(panel.transform, false);
+		}
 	}
 
 	static Transform child(string name, Transform parent) {

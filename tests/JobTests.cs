@@ -81,13 +81,14 @@ public class JobTests : Player {
 	public void theMainDragonsDeathEndsTheRun() {
 		play(0);
 		reveal(enemies[0]);
-		Assert.Contains("main: health: ", look());
+		Assert.Contains("main/health: ", look());
 		Assert.Contains("toastRoot/damageToast(Clone)/text: -", look());
 		Assert.Equal(new Color(1, 0, 0, 0.5f), game.gui.main.flash.color);
 
 		main.currentHealth = 0.5;
 		run("tap " + at(enemies[0]), "wait 0.1");
 		Assert.Contains("gameOver: title: Game Over!", look());
+		Assert.DoesNotContain("main/health", look());
 		Assert.Equal(0, game.grid.gridRoot.childCount);
 	}
 
@@ -113,18 +114,19 @@ public class JobTests : Player {
 
 	[Fact]
 	public void tappingTheSmokeSignalRescuesAWhelpAndGoesOn() {
-		play(0);
+		play(4);
 		revealAll();
-		kill(enemies[0]);
+		kill(enemies.First(e => e.hasEye));
 		Assert.True(game.eyeFound);
 		Assert.Contains("SMOKE", look());
-		run("press hideMessage", "tap " + game.tile.eyeX + " " + game.tile.eyeY);
+		run("tap " + game.tile.eyeX + " " + game.tile.eyeY);
 
-		Assert.Contains("gameOver: title: Rescued! | cloudsCleared: 9 | buildingsDestroyed: 1 | rescued: 1", look());
-		Assert.Equal(1, game.tutorial.tutorialLevel);
-		run("press handleGameOver", "wait 0.2");
-		Assert.Equal(4, game.grid.grid.GetLength(0));
-		Assert.Contains("message: message: Good Job! /  You rescued a whelp", look());
+		Assert.Contains("gameOver: title: Rescued! | cloudsCleared: 49 | buildingsDestroyed: 1 | rescued: 1", look());
+		Assert.Contains("\ntutorialEnd: \n", look());
+		Assert.Equal(5, game.tutorial.tutorialLevel);
+		run("press hideEndTutorial", "press handleGameOver", "wait 0.2");
+		Assert.DoesNotContain("tutorialEnd", look());
+		Assert.Equal(8, game.grid.grid.GetLength(0));
 	}
 
 	[Fact]
@@ -138,8 +140,12 @@ public class JobTests : Player {
 		run("wait 0.6");
 		Assert.Equal(1, game.currentGame.cloudsCleared);
 
+		run("press GuiManager.showAd");
+		Assert.Contains("\nad: \n", look());
+		Assert.Equal(GameManager.STATE.PAUSE, game.gameState);
 		long fired = helper.lastFireTime;
 		run("press showAd", "wait 0.65");
+		Assert.DoesNotContain("\nad: ", look());
 		Assert.InRange(helper.lastFireTime, fired + 560, fired + 640);
 	}
 
@@ -147,14 +153,18 @@ public class JobTests : Player {
 	public void theLairUnlocksTheHelperAndSellsUpgrades() {
 		game.sanctuaryDragons = 5;
 		run("press showLair");
-		Assert.Contains("[firstUnlockButton]\n", look().Replace(" | ", "\n"));
+		Assert.Contains("lair: [firstUnlock/firstUnlockButton] | mainOne/", look());
+		Assert.DoesNotContain("firstOne", look());
 		run("press unlockDragon 1");
 		Assert.True(helper.isInGame);
 		Assert.Equal(750, helper.currentHealth);
 		Assert.Equal(0, game.sanctuaryDragons);
 
 		game.dragon.loot = 1500;
-		run("press showLair", "press mainOne.buy");
+		run("press showLair");
+		Assert.Contains("lair: firstUpgrades/firstOne/title: Icy Freeze", look());
+		Assert.DoesNotContain("firstUnlockButton", look());
+		run("press mainOne.buy");
 		Assert.Equal(1, main.SlowBurn.level);
 		Assert.Equal(500, game.dragon.loot);
 		Assert.Contains("mainOne/title: Slow Burn | mainOne/description: Burn them | mainOne/cost: 2000 loot | mainOne/chance: 5% chance | [mainOne/buyButton] (disabled)", look());
@@ -191,12 +201,15 @@ public class JobTests : Player {
 		Assert.Equal(2, game.welpsRescued);
 		Assert.DoesNotContain(game.mission.secondMission.id, new[] { 0, 1, 2 });
 
+		Assert.DoesNotContain("second/", look());
 		run("press showMissions");
-		Assert.Contains("second: title: " + game.mission.secondMission.title, look());
+		Assert.Contains("mission: first/", look());
+		Assert.Contains("second/title: " + game.mission.secondMission.title, look());
 		play(5);
 		run("press showMissions");
 		Assert.False(game.grid.gridRoot.gameObject.activeSelf);
 		run("press hideMissions");
+		Assert.DoesNotContain("second/", look());
 		Assert.True(game.grid.gridRoot.gameObject.activeSelf);
 		Assert.Equal(GameManager.STATE.PLAY, game.gameState);
 	}
