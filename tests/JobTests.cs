@@ -201,7 +201,8 @@ public class JobTests : Player {
 		Assert.Equal(2, game.welpsRescued);
 		Assert.DoesNotContain(game.mission.secondMission.id, new[] { 0, 1, 2 });
 
-		Assert.DoesNotContain("second/", look());
+		run("press showMainMenu");
+		Assert.DoesNotContain("required: ", look());
 		run("press showMissions");
 		Assert.Contains("mission: first/", look());
 		Assert.Contains("second/title: " + game.mission.secondMission.title, look());
@@ -209,7 +210,7 @@ public class JobTests : Player {
 		run("press showMissions");
 		Assert.False(game.grid.gridRoot.gameObject.activeSelf);
 		run("press hideMissions");
-		Assert.DoesNotContain("second/", look());
+		Assert.DoesNotContain("required: ", look());
 		Assert.True(game.grid.gridRoot.gameObject.activeSelf);
 		Assert.Equal(GameManager.STATE.PLAY, game.gameState);
 	}
