@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Collections.Generic;
 
 /// <summary>
 /// Screen controller for the menus and in-game HUD; it reads and writes state on the GameManager
@@ -485,14 +486,19 @@ public class GuiManager : MonoBehaviour {
 		ad.panel.SetActive(false);
 	}
 
+	Dictionary<RectTransform, Vector3> restPositions = new Dictionary<RectTransform, Vector3>();
+
 	public void dropInBoxes(RectTransform[] boxes){
 		// Each box drops from y 1000 to where it sat, starting 0.3 s after the one before, so they
 		// land in array order.
 		float delay = 0;
 		foreach(RectTransform box in boxes){
-			// The current position is read as the target, so the boxes must already sit at their
-			// resting layout when this runs.
-			Vector3 trgpos = box.transform.localPosition;
+			// The position of a box's first drop is kept as its target, so a screen shown again
+			// mid-flight still settles in its resting layout.
+			if(!restPositions.ContainsKey(box)){
+				restPositions[box] = box.transform.localPosition;
+			}
+			Vector3 trgpos = restPositions[box];
 			box.transform.localPosition = new Vector3(0,1000,0);
 			LeanTween.move(box, trgpos, 0.5f).setEase(LeanTweenType.easeOutExpo).setDelay(delay);
 			delay += 0.3f;

@@ -256,7 +256,7 @@ public class MissionManager : MonoBehaviour {
 
 		//!update bar progress
 		Rect rect = toast.progress.rect;
-		rect.width = oldpercent * 100;
+		rect.width = oldpercent * toast.progress.transform.parent.GetComponent<RectTransform>().rect.width;
 		toast.progress.sizeDelta =  new Vector2(rect.width, rect.height);
 
 		yield return new WaitForSeconds(0.5f);

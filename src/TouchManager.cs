@@ -84,8 +84,8 @@ public class TouchManager : MonoBehaviour
 	}
 
 	public void popCloud(int hitX, int hitY, int dragonIndex){
-		// Neighbour calls can step off the grid, so out-of-range cells are dropped here.
-		if (hitX < 0 || hitX >= game.grid.gridWidth || hitY < 0 || hitY >= game.grid.gridHeight) {
+		// Neighbour calls can step off the grid or reach cells already cleared, so those are dropped here.
+		if (hitX < 0 || hitX >= game.grid.gridWidth || hitY < 0 || hitY >= game.grid.gridHeight || !game.clouds.grid [hitX, hitY].activeSelf) {
 						return;
 		}
 		game.tutorial.hideMessage(TutorialManager.MSG.CLOUDS);
@@ -116,8 +116,8 @@ public class TouchManager : MonoBehaviour
 
 		popCloud (hitX, hitY, dragonIndex);
 
-		// With Strong Wings the eight neighbours are cleared as well; each of those calls triggers
-		// its own damage pass.
+		// With Strong Wings the eight neighbours are cleared as well; each of those still under a
+		// cloud triggers its own damage pass.
 		if (game.dragon.getClearBlock (dragonIndex)) {
 			game.gui.toastAbility(dragonIndex,"Strong Wings");
 			popCloud (hitX-1,hitY-1, dragonIndex);

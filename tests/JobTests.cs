@@ -14,12 +14,17 @@ public class JobTests : Player {
 		Assert.Contains("mainMenu: loot: 0 | sanctuaryDragons: 0\n", look());
 		Assert.Contains("tutorial_level\t0", File.ReadAllText(prefs));
 
+		RectTransform box = new GameObject("box", typeof(RectTransform)).GetComponent<RectTransform>();
+		box.localPosition = new Vector3(0, 200, 0);
+		game.gui.mainMenu.boxes = new[] { box };
 		game.tutorial.tutorialLevel = 5;
 		run("press showMainMenu");
 		Assert.Contains("mainMenu: loot: 0 | sanctuaryDragons: 0 | [sanctuary] | [missins]\n", look());
 		game.lairActive = true;
 		run("press showMainMenu");
 		Assert.Contains("[lair] | [sanctuary]", look());
+		run("wait 1");
+		Assert.Equal(200, box.localPosition.y);
 	}
 
 	[Fact]

@@ -197,6 +197,7 @@ public class RuleTests : Player {
 	[Fact]
 	public void strongWingsAndDeepBreathReachTheNeighbours() {
 		play(0);
+		run("drag 0 0");
 		main.StrongWings.level = 20;
 		run("drag 1 1");
 		Assert.Equal(9, game.currentGame.cloudsCleared);
