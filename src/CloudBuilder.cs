@@ -27,7 +27,7 @@ public class CloudBuilder : MonoBehaviour {
 
 		for (int i=0; i<gridWidth; i++) {
 			for (int j=0; j<gridHeight; j++) {
-				GameObject c = Instantiate(cloud, new Vector3(0,0,0), Quaternion.Euler(new Vector3(0,0,0))) as GameObject;
+				GameObject c = Instantiate(cloud, new Vector3(0,0,0), Quaternion.Euler(new Vector3(0,0,0)));
 				c.transform.parent = cloudRoot;
 				c.name = "_CLOUD_"+i+j+"_";
 				c.transform.localScale = new Vector3(game.grid.cell_scale_w, game.grid.cell_scale_w, game.grid.cell_scale_h);

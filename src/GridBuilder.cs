@@ -84,7 +84,7 @@ public class GridBuilder : MonoBehaviour {
 	}
 
 	private void placeATile(int i, int j, int randTarget, int counter, float curOff) {
-		GameObject tile = Instantiate(prefabs[randTarget], new Vector3(0,0,0), Quaternion.Euler(new Vector3(0,180,0))) as GameObject;
+		GameObject tile = Instantiate(prefabs[randTarget], new Vector3(0,0,0), Quaternion.Euler(new Vector3(0,180,0)));
 		tile.transform.parent = gridRoot;
 		// i and j are joined without a separator, so names like "_TILE_111_" can repeat for
 		// different cells.

@@ -32,7 +32,7 @@ public class MissionBar : MonoBehaviour
         this.earned.text = mission.progress.ToString();
         Rect missionProgress = this.progress.rect;
         // Progress as a percentage of required, e.g. 50 of 200 gives 25.
-        missionProgress.width = (float)mission.progress / (float)mission.required * 100f;
+        missionProgress.width = (float)mission.progress / mission.required * 100f;
         // Only negatives are clamped, so progress above required yields a bar wider than its
         // parent.
         if (missionProgress.width < 0) missionProgress.width = 0;

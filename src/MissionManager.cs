@@ -106,15 +106,15 @@ public class MissionManager : MonoBehaviour {
 			// they complete, not on every step.
 			if(!firstMission.fireAtEnd){
 				// Example: progress 3 after adding 1 with required 5 gives old 0.4 and new 0.6.
-				float oldpercent = (float)((float)firstMission.progress - (float)value)/(float)firstMission.required;
-				float newpercent = (float)firstMission.progress/(float)firstMission.required;
+				float oldpercent = (float)(firstMission.progress - value)/firstMission.required;
+				float newpercent = (float)firstMission.progress/firstMission.required;
 				queue.Add(new prog() {title=firstMission.title, oldpercent=oldpercent, newpercent=newpercent});
 			}
 
 			if(firstMission.progress >= firstMission.required){
 				if(firstMission.fireAtEnd){
-					float oldpercent = (float)((float)firstMission.progress - (float)value)/(float)firstMission.required;
-					float newpercent = (float)firstMission.progress/(float)firstMission.required;
+					float oldpercent = (float)(firstMission.progress - value)/firstMission.required;
+					float newpercent = (float)firstMission.progress/firstMission.required;
 					queue.Add(new prog() {title=firstMission.title, oldpercent=oldpercent, newpercent=newpercent});
 				}
 
@@ -132,15 +132,15 @@ public class MissionManager : MonoBehaviour {
 		if(secondMission.goal == key){
 			secondMission.progress += value;
 			if(!secondMission.fireAtEnd){
-				float oldpercent = (float)((float)secondMission.progress - (float)value)/(float)secondMission.required;
-				float newpercent = (float)secondMission.progress/(float)secondMission.required;
+				float oldpercent = (float)(secondMission.progress - value)/secondMission.required;
+				float newpercent = (float)secondMission.progress/secondMission.required;
 				queue.Add(new prog() {title=secondMission.title, oldpercent=oldpercent, newpercent=newpercent});
 			}
 
 			if(secondMission.progress >= secondMission.required){
 				if(secondMission.fireAtEnd){
-					float oldpercent = (float)((float)secondMission.progress - (float)value)/(float)secondMission.required;
-					float newpercent = (float)secondMission.progress/(float)secondMission.required;
+					float oldpercent = (float)(secondMission.progress - value)/secondMission.required;
+					float newpercent = (float)secondMission.progress/secondMission.required;
 					queue.Add(new prog() {title=secondMission.title, oldpercent=oldpercent, newpercent=newpercent});
 				}
 				game.dragon.addLoot(0,secondMission.loot);
@@ -152,15 +152,15 @@ public class MissionManager : MonoBehaviour {
 		if(thirdMission.goal == key){
 			thirdMission.progress += value;
 			if(!thirdMission.fireAtEnd){
-				float oldpercent = (float)((float)thirdMission.progress - (float)value)/(float)thirdMission.required;
-				float newpercent = (float)thirdMission.progress/(float)thirdMission.required;
+				float oldpercent = (float)(thirdMission.progress - value)/thirdMission.required;
+				float newpercent = (float)thirdMission.progress/thirdMission.required;
 				queue.Add(new prog() {title=thirdMission.title, oldpercent=oldpercent, newpercent=newpercent});
 			}
 
 			if(thirdMission.progress >= thirdMission.required){
 				if(thirdMission.fireAtEnd){
-					float oldpercent = (float)((float)thirdMission.progress - (float)value)/(float)thirdMission.required;
-					float newpercent = (float)thirdMission.progress/(float)thirdMission.required;
+					float oldpercent = (float)(thirdMission.progress - value)/thirdMission.required;
+					float newpercent = (float)thirdMission.progress/thirdMission.required;
 					queue.Add(new prog() {title=thirdMission.title, oldpercent=oldpercent, newpercent=newpercent});
 				}
 				game.dragon.addLoot(0,thirdMission.loot);

@@ -28,21 +28,21 @@ public class ParticleManager : MonoBehaviour
 	/// above the tile; the caller passes a position that is then used as a local offset.
 	/// </summary>
 	public void popCloud(Vector3 location){
-		ParticleSystem t = Instantiate (cloudTouch, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (270, 0, 0 ))) as ParticleSystem;
+		ParticleSystem t = Instantiate (cloudTouch, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (270, 0, 0 )));
 		t.transform.parent = gameObject.transform;
 		t.transform.localPosition = new Vector3 (location.x,location.y+50,location.z);
 		t.Play ();
 	}
 
 	public void dragonAttackGroundFlame(Vector3 location){
-		ParticleSystem t = Instantiate (groundBurn, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (0, 0, 0 ))) as ParticleSystem;
+		ParticleSystem t = Instantiate (groundBurn, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (0, 0, 0 )));
 		t.transform.parent = gameObject.transform;
 		t.transform.localPosition = new Vector3 (location.x,location.y+50,location.z);
 		t.Play ();
 	}
 
 	public void slashDragon(Vector3 location){
-		ParticleSystem t = Instantiate (slashAtDragon, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (270, 0, 0 ))) as ParticleSystem;
+		ParticleSystem t = Instantiate (slashAtDragon, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (270, 0, 0 )));
 		t.transform.parent = gameObject.transform;
 		t.transform.localPosition = new Vector3 (location.x,location.y+50,location.z);
 		t.Play ();
@@ -54,7 +54,7 @@ public class ParticleManager : MonoBehaviour
 	public void burnIt(Transform parent, Vector3 location){
 		// Picks one of the burning variants at random; burning must hold at least one element or
 		// the index is out of range.
-		ParticleSystem t = Instantiate (burning[Random.Range(0,burning.Length)], new Vector3(0,0,0), Quaternion.Euler (new Vector3 (0, 0, 0 ))) as ParticleSystem;
+		ParticleSystem t = Instantiate (burning[Random.Range(0,burning.Length)], new Vector3(0,0,0), Quaternion.Euler (new Vector3 (0, 0, 0 )));
 		t.transform.parent = gameObject.transform;
 		t.transform.localPosition = new Vector3 (location.x,location.y+50,location.z);
 		t.Play ();
@@ -65,7 +65,7 @@ public class ParticleManager : MonoBehaviour
 	/// effects.
 	/// </summary>
 	public ParticleSystem freeze(Transform parent, Vector3 location){
-		ParticleSystem t = Instantiate (frozen, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (0, 0, 0 ))) as ParticleSystem;
+		ParticleSystem t = Instantiate (frozen, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (0, 0, 0 )));
 		t.transform.parent = gameObject.transform;
 		t.transform.localPosition = new Vector3 (location.x,location.y+50,location.z);
 		t.Play ();
@@ -73,7 +73,7 @@ public class ParticleManager : MonoBehaviour
 	}
 
 	public ParticleSystem slowBurn(Transform parent, Vector3 location){
-		ParticleSystem t = Instantiate (slowBurning, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (0, 0, 0 ))) as ParticleSystem;
+		ParticleSystem t = Instantiate (slowBurning, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (0, 0, 0 )));
 		t.transform.parent = gameObject.transform;
 		t.transform.localPosition = new Vector3 (location.x,location.y+50,location.z);
 		t.Play ();

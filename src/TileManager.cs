@@ -50,14 +50,14 @@ public class TileManager : MonoBehaviour
 		// each new grid or no cave can spawn. Each cell has a 30% chance until the first cave
 		// appears.
 		if(caveAllowed && Random.Range (0, 100) < 30 && caveCount<1) {
-			cell = Instantiate (caves [Random.Range (0, caves.Count)], new Vector3 (0, 0, 0), Quaternion.Euler (new Vector3 (0, 180, 0))) as GameObject;
+			cell = Instantiate (caves [Random.Range (0, caves.Count)], new Vector3 (0, 0, 0), Quaternion.Euler (new Vector3 (0, 180, 0)));
 			caveCount++;
 			// Caves get a value from 90 to 109, buildings from 20 to 59; Random.Range with ints
 			// excludes the upper bound.
 			cell.GetComponent<Interactable>().initBuilding (Random.Range (90, 110));
 			game.analytics.caveSpawned();
 		} else {
-			cell = Instantiate (buildings [Random.Range (0, buildings.Count)], new Vector3 (0, 0, 0), Quaternion.Euler (new Vector3 (0, 180, 0))) as GameObject;
+			cell = Instantiate (buildings [Random.Range (0, buildings.Count)], new Vector3 (0, 0, 0), Quaternion.Euler (new Vector3 (0, 180, 0)));
 			cell.GetComponent<Interactable>().initBuilding (Random.Range (20, 60));
 			game.analytics.EnemySpawned();
 		}
@@ -87,7 +87,7 @@ public class TileManager : MonoBehaviour
 	}
 
 	public void placeGoal(int i, int j){
-		GameObject cell = Instantiate (goal, new Vector3 (0, 0, 0), Quaternion.Euler (new Vector3 (0, 180, 0))) as GameObject;
+		GameObject cell = Instantiate (goal, new Vector3 (0, 0, 0), Quaternion.Euler (new Vector3 (0, 180, 0)));
 		cell.transform.parent = game.grid.gridRoot;
 		cell.name = "goal";
 		cell.transform.localScale = new Vector3(game.grid.cell_scale_w,game.grid.cell_scale_w,game.grid.cell_scale_h);
@@ -136,7 +136,7 @@ public class TileManager : MonoBehaviour
 
 	public void showSmoke(){
 		
-			goalSystem = Instantiate (game.parts.goal, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (0,0,0))) as ParticleSystem;
+			goalSystem = Instantiate (game.parts.goal, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (0,0,0)));
 			goalSystem.transform.parent = this.transform;
 			goalSystem.name = "goal";
 			Vector3 pos;
