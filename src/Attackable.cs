@@ -75,7 +75,7 @@ public class Attackable : Interactable {
             game.mission.missionProgress(MissionManager.GOAL.ENEMY_KILLED, 1);
             game.dragon.addLoot(dragonIndex, loot);
             if (hasEye) {
-                game.tile.foundEye(transform.gameObject.transform.position);
+                game.tile.foundEye(transform.position);
             }
             part.burnIt(transform, transform.position);
 
@@ -161,7 +161,7 @@ public class Attackable : Interactable {
                 game.mission.missionProgress(MissionManager.GOAL.ENEMY_KILLED, 1);
                 game.dragon.addLoot(dragonIndex, loot);
                 if (hasEye) {
-                    game.tile.foundEye(transform.gameObject.transform.position);
+                    game.tile.foundEye(transform.position);
                 }
                 game.parts.burnIt(transform, transform.position);
 

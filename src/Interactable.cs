@@ -47,7 +47,6 @@ public abstract class Interactable : MonoBehaviour {
         }
         // The health percentage becomes the bar width: 30 of 120 health gives a 25-unit-wide bar.
         float hp = (float)((health / maxHealth) * 100f);
-        Rect newr = healthbar.GetComponent<RectTransform>().rect;
         // At exactly zero, the bar and the sibling "healthborder" under the grandparent are hidden
         // rather than shrunk.
         if (hp == 0) {
@@ -55,7 +54,6 @@ public abstract class Interactable : MonoBehaviour {
             healthbar.transform.parent.parent.FindChild("healthborder").gameObject.SetActive(false);
         }
         else {
-            newr.width = hp;
             healthbar.GetComponent<RectTransform>().sizeDelta = new Vector2(hp, 20f);
         }
     }

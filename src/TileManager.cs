@@ -66,11 +66,10 @@ public class TileManager : MonoBehaviour
 		// Names concatenate the indices without a separator, so (1,12) and (11,2) both become
 		// "112"; lookups go through gridSpot instead.
 		cell.name = "" + i + j + "";
-		cell.gameObject.GetComponent<Interactable>().gridSpot = new Vector2 (i,j);
+		cell.GetComponent<Interactable>().gridSpot = new Vector2 (i,j);
 		cell.transform.localScale = new Vector3(game.grid.cell_scale_w,game.grid.cell_scale_w,game.grid.cell_scale_h);
  
-		Vector3 pos;
-		pos = new Vector3 ();
+		Vector3 pos = new Vector3 ();
 		pos.x = game.grid.startAtX + (i * game.grid.cell_width);
 		pos.y = game.grid.height;
 		pos.z = game.grid.startAtY + (j * game.grid.cell_height);
@@ -91,9 +90,8 @@ public class TileManager : MonoBehaviour
 		cell.transform.parent = game.grid.gridRoot;
 		cell.name = "goal";
 		cell.transform.localScale = new Vector3(game.grid.cell_scale_w,game.grid.cell_scale_w,game.grid.cell_scale_h);
-		cell.gameObject.GetComponent<Interactable>().gridSpot = new Vector2 (i,j);
-		Vector3 pos;
-		pos = new Vector3 ();
+		cell.GetComponent<Interactable>().gridSpot = new Vector2 (i,j);
+		Vector3 pos = new Vector3 ();
 		pos.x = game.grid.startAtX + (i * game.grid.cell_width);
 		// One unit above normal cells so the goal sits on top of its tile.
 		pos.y = game.grid.height+1;
@@ -139,8 +137,7 @@ public class TileManager : MonoBehaviour
 			goalSystem = Instantiate (game.parts.goal, new Vector3(0,0,0), Quaternion.Euler (new Vector3 (0,0,0)));
 			goalSystem.transform.parent = this.transform;
 			goalSystem.name = "goal";
-			Vector3 pos;
-			pos = new Vector3 ();
+			Vector3 pos = new Vector3 ();
 			pos.x = game.grid.startAtX + (eyeX * game.grid.cell_width);
 			pos.y = 0;
 			pos.z = game.grid.startAtY + (eyeY * game.grid.cell_height);
