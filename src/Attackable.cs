@@ -24,7 +24,7 @@ public class Attackable : Interactable {
     /// <summary>
     /// Enemy turn: deals damage to the dragon unless hidden or still frozen.
     /// </summary>
-    public override void act(ParticleManager part, GameManager game, int DragonIndex)
+    public override void act(ParticleManager part, GameManager game, int dragonIndex)
     {
         if (!visible) {
             return;
@@ -46,7 +46,7 @@ public class Attackable : Interactable {
         double dmgWelps = dmg1 + dmg1 * (game.welpsRescued * 0.02);
         dmgWelps = Math.Round(dmgWelps, 2, MidpointRounding.AwayFromZero);
         part.slashDragon(this.transform.position);
-        game.dragon.takeDamage(transform, dmgWelps, DragonIndex);
+        game.dragon.takeDamage(transform, dmgWelps, dragonIndex);
     }
 
     /// <summary>

@@ -171,19 +171,17 @@ public class TouchManager : MonoBehaviour
 	void raycastGroundGridForTakingDamage (Vector2 gridhit, int dragonIndex)
 	{
 
-		// The x and y are swapped into hitY and hitX and swapped back in each call, so the 3x3
-		// block is centred on the hit cell.
-		int hitX = (int)gridhit.y;
-		int hitY = (int)gridhit.x;
-		haveBuildingHit (hitY - 1, hitX - 1, dragonIndex);
-		haveBuildingHit (hitY - 1, hitX, dragonIndex);
-		haveBuildingHit (hitY - 1, hitX + 1, dragonIndex);
-		haveBuildingHit (hitY, hitX - 1, dragonIndex);
-		haveBuildingHit (hitY, hitX, dragonIndex);
-		haveBuildingHit (hitY, hitX + 1, dragonIndex);
-		haveBuildingHit (hitY + 1, hitX - 1, dragonIndex);
-		haveBuildingHit (hitY + 1, hitX, dragonIndex);
-		haveBuildingHit (hitY + 1, hitX + 1, dragonIndex);
+		int hitX = (int)gridhit.x;
+		int hitY = (int)gridhit.y;
+		haveBuildingHit (hitX - 1, hitY - 1, dragonIndex);
+		haveBuildingHit (hitX - 1, hitY, dragonIndex);
+		haveBuildingHit (hitX - 1, hitY + 1, dragonIndex);
+		haveBuildingHit (hitX, hitY - 1, dragonIndex);
+		haveBuildingHit (hitX, hitY, dragonIndex);
+		haveBuildingHit (hitX, hitY + 1, dragonIndex);
+		haveBuildingHit (hitX + 1, hitY - 1, dragonIndex);
+		haveBuildingHit (hitX + 1, hitY, dragonIndex);
+		haveBuildingHit (hitX + 1, hitY + 1, dragonIndex);
 	}
 
 	public void haveBuildingHit(int x, int y, int dragonIndex){
@@ -191,9 +189,9 @@ public class TouchManager : MonoBehaviour
 			return;
 		}
 
-		GameObject hit = game.grid.grid [x, y];
-		if (hit.gameObject.GetComponent<Interactable> () && hit.gameObject.GetComponent<Interactable> ().alive && hit.gameObject.GetComponent<Interactable> ().visible) {
-			hit.gameObject.GetComponent<Interactable>().act(game.parts, game, dragonIndex);					
+		GameObject cell = game.grid.grid [x, y];
+		if (cell.GetComponent<Interactable> () && cell.GetComponent<Interactable> ().alive && cell.GetComponent<Interactable> ().visible) {
+			cell.GetComponent<Interactable>().act(game.parts, game, dragonIndex);					
 			game.gui.updateGameplayGUI();
 		}
 	}
