@@ -296,7 +296,7 @@ public class GuiManager : MonoBehaviour {
 		game.tutorial.disableAllBorders();
 
 		// Dragon 1 shows its upgrades once unlocked; until then the unlock panel shows, with its
-		// button enabled only if 5 of resource 0 is affordable.
+		// button enabled only if 5 sanctuary dragons are affordable.
 		if(game.dragon.dragons[1].isInGame){
 			lair.firstUnlock.SetActive(false);
 			lair.firstUpgrades.SetActive(true);
@@ -359,8 +359,8 @@ public class GuiManager : MonoBehaviour {
 	}
 
 	public void unlockDragon(int dragonindex){
-		// Costs the same 5 of resource 0 that showLair checks. The health reset is for dragon 1
-		// whatever index is passed.
+		// Costs no loot and the same 5 sanctuary dragons that showLair checks. The health reset is
+		// for dragon 1 whatever index is passed.
 		game.spend(0,5);
 		game.dragon.dragons[dragonindex].isInGame = true;
 		game.dragon.resetHealth(1);
