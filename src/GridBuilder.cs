@@ -88,7 +88,7 @@ public class GridBuilder : MonoBehaviour {
 		tile.transform.parent = gridRoot;
 		// i and j are joined without a separator, so names like "_TILE_111_" can repeat for
 		// different cells.
-		tile.name = string.Empty+"_TILE_"+i+j+"_";
+		tile.name = "_TILE_"+i+j+"_";
 		tile.transform.localScale = new Vector3(cell_scale_w, this.transform.localScale.y, cell_scale_h);
 		Vector3 pos = new Vector3();
 		pos.x = startAtX+(i*cell_width);

@@ -65,7 +65,7 @@ public class TileManager : MonoBehaviour
 		cell.transform.parent = game.grid.gridRoot;
 		// Names concatenate the indices without a separator, so (1,12) and (11,2) both become
 		// "112"; lookups go through gridSpot instead.
-		cell.name = "" + i + j + "";
+		cell.name = "" + i + j;
 		cell.GetComponent<Interactable>().gridSpot = new Vector2 (i,j);
 		cell.transform.localScale = new Vector3(game.grid.cell_scale_w,game.grid.cell_scale_w,game.grid.cell_scale_h);
  
